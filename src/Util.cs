@@ -21,7 +21,27 @@ namespace TCoreAPI
         /**
          * QuoteAPI傳進來設定
          */
-        public static TCQuoteWrapperAPILib.TCQuoteAPIEx QuoteAPI;
+        public static TCQuoteWrapperAPILib.TCQuoteAPIEx QuoteAPI
+        {
+            get { return quoteAPI; }
+            set
+            {
+                if (quoteAPI != null)
+                {
+                    quoteAPI.OnCommandMsg -= QuoteAPI_OnCommandMsg;
+                    quoteAPI.OnSymbolLookupUpdate -= QuoteAPI_OnSymbolLookupUpdate;
+                    quoteAPI.OnInstrumentInfoUpdate -= QuoteAPI_OnInstrumentInfoUpdate;
+                }
+                quoteAPI = value;
+                if (quoteAPI != null)
+                {
+                    quoteAPI.OnCommandMsg += QuoteAPI_OnCommandMsg;
+                    quoteAPI.OnSymbolLookupUpdate += QuoteAPI_OnSymbolLookupUpdate;
+                    quoteAPI.OnInstrumentInfoUpdate += QuoteAPI_OnInstrumentInfoUpdate;
+                }
+            }
+        }
+        private static TCQuoteWrapperAPILib.TCQuoteAPIEx quoteAPI;
 
         /*
         * call Kernel32.dll
@@ -2282,6 +2302,7 @@ namespace TCoreAPI
             string result = "";
             try
             {
+                ini_errCode = new ReadINI.ErrCode();
                 // Expected form is "ERRCODE_<broker>(<code>)<message>". The broker and code pick a
                 // message from the INI error table; otherwise the raw text or "(code)message" is
                 // returned. Text without '(' or ')' throws and the catch returns "".
@@ -2606,8 +2627,7 @@ namespace TCoreAPI
          */
         public static Window ShowOrderCheckBox(string param)
         {
-            // The window is returned without being shown. The fields read from param below are not
-            // applied to it.
+            // The window is returned without being shown.
             OrderCheckBox orderCheckBox = new OrderCheckBox();
             try
             {
@@ -2650,6 +2670,13 @@ namespace TCoreAPI
                     {
                         text6 = jObject["OrderType"].ToString();
                     }
+                    orderCheckBox.txtBrokerName.Text = brokerName;
+                    orderCheckBox.txtAccountName.Text = AccountName;
+                    orderCheckBox.txtSymbol.Text = text2;
+                    orderCheckBox.txtSide.Text = text3;
+                    orderCheckBox.txtPrice.Text = text4;
+                    orderCheckBox.txtStopPrice.Text = text5;
+                    orderCheckBox.txtOrderType.Text = text6;
                 }
             }
             catch (Exception ex)
@@ -3626,7 +3653,7 @@ namespace TCoreAPI
         private static byte[] getBytes(string s, string encodingName)
         {
             if (s == null) return null;
-            return Encoding.GetEncoding(encodingName).GetBytes(s);
+            return Encoding.GetEncoding(encodingName).GetBytes(s + "\0");
         }
 
         //使用GetPrivateProfileString方法讀取指定INI檔內容
@@ -3733,7 +3760,7 @@ namespace TCoreAPI
                     {
                         // Drops the last character so the trailing '\0' does not produce an empty
                         // final entry after splitting.
-                        string ret08 = Marshal.PtrToStringAuto(ptrRetVal, WCount - 1);
+                        string ret08 = Marshal.PtrToStringUni(ptrRetVal, WCount - 1);
                         Marshal.FreeCoTaskMem(ptrRetVal); //释放内存空间
                         return ret08.Split('\0');
                     }
