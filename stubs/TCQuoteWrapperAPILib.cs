@@ -1,8 +1,8 @@
 /*
  * Stand-in for TCQuoteWrapperAPILib, the client of the quote service (a server that cannot be had here).
  * Only the members TCoreAPI calls. It answers from the data its owner loads into it, "" for what it
- * does not hold, and raises its events when its owner calls the methods that stand for the service's
- * pushes.
+ * does not hold. Its events are raised when its owner calls Reset, UpdateInstrumentInfo or
+ * UpdateSymbolLookup, as the service would push them.
  */
 using System;
 using System.Collections.Generic;
@@ -32,9 +32,6 @@ namespace TCQuoteWrapperAPILib
         public event Action OnSymbolLookupUpdate;
         public event Action OnInstrumentInfoUpdate;
 
-        /**
-         * 設定商品資訊, 如同服務推送商品資訊更新
-         */
         public void SetInstrumentInfo(string symbol, string key, string value)
         {
             if (!dict_instrumentInfo.ContainsKey(symbol))
@@ -42,16 +39,11 @@ namespace TCQuoteWrapperAPILib
                 dict_instrumentInfo[symbol] = new Dictionary<string, string>();
             }
             dict_instrumentInfo[symbol][key] = value;
-            OnInstrumentInfoUpdate?.Invoke();
         }
 
-        /**
-         * 設定商品名稱, 如同服務推送查詢更新
-         */
         public void SetSymbolName(string symbol, string name)
         {
             dict_symbolName[symbol] = name;
-            OnSymbolLookupUpdate?.Invoke();
         }
 
         public void SetExpirationDate(string symbol, string date)
@@ -82,6 +74,22 @@ namespace TCQuoteWrapperAPILib
         public void Reset()
         {
             OnCommandMsg?.Invoke(2, 4, "Reset");
+        }
+
+        /**
+         * 商品資訊更新, 如同服務推送
+         */
+        public void UpdateInstrumentInfo()
+        {
+            OnInstrumentInfoUpdate?.Invoke();
+        }
+
+        /**
+         * 商品檢索更新, 如同服務推送
+         */
+        public void UpdateSymbolLookup()
+        {
+            OnSymbolLookupUpdate?.Invoke();
         }
 
         public string GetInstrumentInfo(string key, string symbol)
