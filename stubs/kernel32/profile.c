@@ -317,71 +317,61 @@ int GetPrivateProfileSectionW(const wchar16 *section, wchar16 *dst, uint32_t siz
     return read_profile_w(section, NULL, NULL, 1, dst, size, path);
 }
 
-/*
- * Sets key=value in section, creating the file, the section or the key, or replacing the value.
- * A NULL value removes the key, a NULL key the whole section.
- */
+static void append_pair(buffer *out, const char *key, const char *value)
+{
+    append(out, key, strlen(key));
+    append(out, "=", 1);
+    append(out, value, strlen(value));
+    append(out, "\n", 1);
+}
+
+/* Sets key=value in section, creating the file, the section or the key, or replacing the value. */
 int WritePrivateProfileStringA(const char *section, const char *key, const char *value, const char *path)
 {
-    char *text = read_file(path);
-    line_walker w = { text, NULL, NULL, NULL, NULL, NULL };
+    char *text;
+    line_walker w = { NULL, NULL, NULL, NULL, NULL, NULL };
     buffer out = { NULL, 0, 0 };
     int in_section = 0, done = 0;
     FILE *f;
-    if (section == NULL)
+    if (section == NULL || key == NULL || value == NULL)
     {
-        free(text);
         return 0;
     }
+    w.next = text = read_file(path);
     append(&out, "", 0);
     while (next_line(&w))
     {
         if (w.header != NULL)
         {
-            if (in_section && !done && key != NULL && value != NULL)
+            if (in_section && !done)
             {
-                append(&out, key, strlen(key));
-                append(&out, "=", 1);
-                append(&out, value, strlen(value));
-                append(&out, "\n", 1);
+                append_pair(&out, key, value);
                 done = 1;
             }
             in_section = strcasecmp(w.header, section) == 0;
-            if (in_section && key == NULL)
-            {
-                continue;
-            }
             append(&out, "[", 1);
             append(&out, w.header, strlen(w.header));
             append(&out, "]\n", 2);
-        }
-        else if (in_section && key == NULL)
-        {
-            continue;
         }
         else if (w.key == NULL)
         {
             append(&out, w.line, strlen(w.line));
             append(&out, "\n", 1);
         }
-        else
+        else if (in_section && strcasecmp(w.key, key) == 0)
         {
-            if (in_section && strcasecmp(w.key, key) == 0)
+            if (!done)
             {
-                if (value == NULL || done)
-                {
-                    continue;
-                }
-                w.value = (char *)value;
+                append_pair(&out, w.key, value);
                 done = 1;
             }
-            append(&out, w.key, strlen(w.key));
-            append(&out, "=", 1);
-            append(&out, w.value, strlen(w.value));
-            append(&out, "\n", 1);
+        }
+        else
+        {
+            append_pair(&out, w.key, w.value);
         }
     }
-    if (!done && key != NULL && value != NULL)
+    if (!done)
     {
         if (!in_section)
         {
@@ -389,10 +379,7 @@ int WritePrivateProfileStringA(const char *section, const char *key, const char 
             append(&out, section, strlen(section));
             append(&out, "]\n", 2);
         }
-        append(&out, key, strlen(key));
-        append(&out, "=", 1);
-        append(&out, value, strlen(value));
-        append(&out, "\n", 1);
+        append_pair(&out, key, value);
     }
     free(text);
     f = fopen(path, "wb");
