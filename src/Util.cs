@@ -536,7 +536,8 @@ namespace TCoreAPI
                     result2.OrderTypeMatrix = new Dictionary<string, string>();
                     double totalTradableHour = 0.0;
                     // TradableTime is a ';'-separated list of "HH:mm~HH:mm" sessions. For example,
-                    // "08:45~13:45" adds 5 hours. Entries without '~' are skipped.
+                    // "08:45~13:45" adds 5 hours. A session that ends before its start, or at
+                    // "24:00", ends on the next day. Entries without '~' are skipped.
                     if (result2.TradableTime != "")
                     {
                         string[] array = result2.TradableTime.Split(';');
@@ -546,8 +547,12 @@ namespace TCoreAPI
                             if (array2.Length > 1)
                             {
                                 DateTime d = DateTime.ParseExact(array2[0], "HH:mm", CultureInfo.InvariantCulture);
-                                DateTime value = DateTime.ParseExact(array2[1], "HH:mm", CultureInfo.InvariantCulture);
+                                DateTime value = (array2[1] == "24:00") ? d.Date.AddDays(1) : DateTime.ParseExact(array2[1], "HH:mm", CultureInfo.InvariantCulture);
                                 TimeSpan timeSpan = value - d;
+                                if (timeSpan.Ticks < 0)
+                                {
+                                    timeSpan = timeSpan.Add(TimeSpan.FromDays(1));
+                                }
                                 totalTradableHour += timeSpan.TotalHours;
                             }
                         }
@@ -1011,7 +1016,7 @@ namespace TCoreAPI
                 // parsing.
                 if (Func.GetAppCommonProperty("OrderManager_STK", "").ToString() == "1")
                 {
-                    string underlying = GetInstrumentInfo(symbol2).Underlying;
+                    string underlying = GetInstrumentInfo(symbol2).Underlying ?? "";
                     if (symbol2.StartsWith("TC.O.") && underlying.StartsWith("TC.S."))
                     {
                         result = GetInstrumentInfo(symbol2).Instrument;
@@ -1615,9 +1620,12 @@ namespace TCoreAPI
                     {
                         num = 0;
                     }
-                    // The digit count is cached per symbol the first time it is computed. A later
+                    // The digit count is cached per symbol the first time it is known. A later
                     // tick-size change for that symbol does not alter it.
-                    dict_symbol_digit[symbol] = num;
+                    if (num != -1)
+                    {
+                        dict_symbol_digit[symbol] = num;
+                    }
                 }
                 // These two checks come after the digit lookup, so a zero or long.MinValue price
                 // still fills the digit cache. Their results are not stored in the price cache.
@@ -1712,10 +1720,11 @@ namespace TCoreAPI
                 }
                 // Plain decimal path. Normalize strips trailing zeros left after the division,
                 // e.g. 1234.5000000000 becomes 1234.5.
+                // With the decimal places unknown (no instrument info yet) the text is not cached.
                 if (num == -1)
                 {
                     string text6 = Normalize((decimal)price / 10000000000m).ToString();
-                    return dict_symbol_price[symbol + "," + price] = text6;
+                    return text6;
                 }
                 if (num == 0)
                 {
@@ -2693,7 +2702,7 @@ namespace TCoreAPI
         /// <returns></returns>
         public static string SymbolSearch(int searchcolumn, string searchsymbolkey, string searchexchange, string searchtype, string category = "")
         {
-            SQLiteConnection con;
+            SQLiteConnection con = null;
             StringBuilder sb = new StringBuilder();
             string message = "";
             string tmpType = null;
@@ -2827,14 +2836,19 @@ namespace TCoreAPI
                     }
                 }
 
-                con.Close();
-
                 message = sb.ToString();
                 message = message.TrimEnd('|');
             }
             catch (Exception ex)
             {
                 Func.SystemLogger(Define.LogStatus.warn, null, new string[] { ex.Message + Environment.NewLine + ex.StackTrace });
+            }
+            finally
+            {
+                if (con != null)
+                {
+                    con.Close();
+                }
             }
 
             return message;
@@ -5084,9 +5098,9 @@ namespace TCoreAPI
                             }
                         }
                     }
-                    if (!DefaultDict.ContainsKey("THEORY_PL_PRICE_TYPE"))
+                    if (result.THEORY_PL_PRICE_TYPE == null)
                     {
-                        DefaultDict["THEORY_PL_PRICE_TYPE"] = "0";
+                        result.THEORY_PL_PRICE_TYPE = "0";
                     }
                 }
             }

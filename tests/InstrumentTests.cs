@@ -18,7 +18,8 @@ public class InstrumentTests
             "TC.F.I1.AA.202403", "OrderTypeMatrix", "[{\"BeginHHmm\":\"0000\",\"EndHHmm\":\"0845\",\"LIMIT\":\"1\",\"MARKET\":\"1\"},{\"BeginHHmm\":\"0845\",\"EndHHmm\":\"1345\",\"LIMIT\":\"1\",\"MARKET\":\"0\"}]",
             "TC.F.I1.AA.202403", "Underlying", "TC.S.I1.AA",
             "TC.F.I1.AA.202403", "Underlying.F", "TC.F.I1.AA.HOT",
-            "TC.F.I1.AA.202403", "Custom", "x");
+            "TC.F.I1.AA.202403", "Custom", "x",
+            "TC.F.I1.BB.202403", "3", "15:00~05:00;20:00~24:00");
 
         Util.InstrumentInfo info = Util.GetInstrumentInfo("TC.F.I1.AA.202403");
 
@@ -27,6 +28,7 @@ public class InstrumentTests
         Assert.Equal(10m, info.TickSizeList[1].price);
         Assert.Equal(0.05m, info.TickSizeList[1].value);
         Assert.Equal(5.0, info.TotalTradableHour);
+        Assert.Equal(18.0, Util.GetInstrumentInfo("TC.F.I1.BB.202403").TotalTradableHour);
         Assert.Equal("0845", info.OrderTypeMatrix["BeginHHmm"]);
         Assert.Equal("0", info.OrderTypeMatrix["MARKET"]);
         Assert.Equal("50", info.PointValue);

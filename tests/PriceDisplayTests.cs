@@ -1,5 +1,6 @@
 using I4Framework;
 using TCoreAPI;
+using TCQuoteWrapperAPILib;
 using Xunit;
 
 /**
@@ -32,6 +33,18 @@ public class PriceDisplayTests
         Assert.Equal("1235", Util.ConvertToDisplay("TC.S.TWSE.P2V", 12345000000000L));
         Assert.Equal(12345000000000L, Util.ConvertToTrade("TC.F.TWF.P2.202403", "1234.5"));
         Assert.Equal(0L, Util.ConvertToTrade("TC.F.TWF.P2.202403", "-"));
+    }
+
+    [Fact]
+    public void PriceShownBeforeTheInstrumentInfoIsRoundedOnceItArrives()
+    {
+        TCQuoteAPIEx quoteAPI = Host.Quote();
+        Assert.Equal("1234.567", Util.ConvertToDisplay("TC.F.TWF.P6.202403", 12345670000000L));
+        quoteAPI.SetInstrumentInfo("TC.F.TWF.P6.202403", "2", "0.5");
+
+        quoteAPI.UpdateInstrumentInfo();
+
+        Assert.Equal("1234.6", Util.ConvertToDisplay("TC.F.TWF.P6.202403", 12345670000000L));
     }
 
     [Fact]
