@@ -290,7 +290,7 @@ namespace TCoreAPI
          */
         public static InstrumentInfo GetInstrumentInfo(string symbol, string param)
         {
-            InstrumentInfo result2 = new InstrumentInfo();
+            InstrumentInfo result = new InstrumentInfo();
             try
             {
                 JObject jObject = null;
@@ -320,21 +320,21 @@ namespace TCoreAPI
                 // that entry whatever param they pass.
                 if (hash_InstrumentInfo.ContainsKey(symbol))
                 {
-                    result2 = (InstrumentInfo)hash_InstrumentInfo[symbol];
+                    result = (InstrumentInfo)hash_InstrumentInfo[symbol];
                 }
                 else
                 {
-                    result2 = default(InstrumentInfo);
-                    result2.dict_key_value = new Dictionary<string, string>();
+                    result = default(InstrumentInfo);
+                    result.dict_key_value = new Dictionary<string, string>();
                     if (QuoteAPI == null && TCoreService.ConnectChecker.QuoteAPI == null)
                     {
-                        return result2;
+                        return result;
                     }
                     // Each variable below holds the quote-service key used to read one field. A
                     // JSON param can remap any of them. For example, {"2":"TickSizeX"} reads the
                     // tick size from key "TickSizeX".
-                    string PriceDigits = "";
-                    string num2 = "1";
+                    string orderTypeMatrixText = "";
+                    string quoteSourceDenom = "1";
                     string tickSize = "2";
                     string tradableTime = "3";
                     string num = "4";
@@ -370,7 +370,7 @@ namespace TCoreAPI
                     {
                         if (jObject["1"] != null)
                         {
-                            num2 = jObject["1"].ToString();
+                            quoteSourceDenom = jObject["1"].ToString();
                         }
                         if (jObject["2"] != null)
                         {
@@ -489,66 +489,64 @@ namespace TCoreAPI
                             ResetTime = jObject["ResetTime"].ToString();
                         }
                     }
-                    result2.QuoteSourceDenominator = GetSingleInstrumentInfo(num2, symbol);
-                    result2.TickSize = GetSingleInstrumentInfo(tickSize, symbol);
-                    result2.TradableTime = GetSingleInstrumentInfo(tradableTime, symbol);
-                    result2.Numerator = GetSingleInstrumentInfo(num, symbol);
-                    result2.Denominator = GetSingleInstrumentInfo(denom, symbol);
-                    result2.PointValue = GetSingleInstrumentInfo(pointValue, symbol);
-                    result2.TradableOrderType = GetSingleInstrumentInfo(tradableOrderType, symbol);
-                    result2.TradableTimeInForce = GetSingleInstrumentInfo(tradableTimeInForce, symbol);
-                    result2.SettlementTime = GetSingleInstrumentInfo(settleTime, symbol);
-                    // The order-type matrix text is read into PriceDigits and then parsed as a
-                    // JSON array further down.
-                    PriceDigits = GetSingleInstrumentInfo(orderTypeMatrix, symbol);
-                    result2.HotMonth = GetSingleInstrumentInfo(HotMonth, symbol);
-                    result2.HotMonth2 = GetSingleInstrumentInfo(HotMonth2, symbol);
-                    result2.Currency = GetSingleInstrumentInfo(Currency, symbol);
-                    result2.PositionEffect = GetSingleInstrumentInfo(Position, symbol);
-                    result2.Underlying = GetSingleInstrumentInfo(Underlying, symbol);
-                    result2.Underlying_F = GetSingleInstrumentInfo(Underlying_F, symbol);
-                    result2.Future = GetSingleInstrumentInfo(Future, symbol);
-                    result2.SetPRIADJ = GetSingleInstrumentInfo(SetPRIADJ, symbol);
-                    result2.NewFormatOCT = GetSingleInstrumentInfo(NewFormatOCT, symbol);
-                    result2.NewFormatReset = GetSingleInstrumentInfo(NewFormatReset, symbol);
-                    result2.BULimit = GetSingleInstrumentInfo(BULimit, symbol);
-                    result2.SULimit = GetSingleInstrumentInfo(SULimit, symbol);
-                    result2.BUnit = GetSingleInstrumentInfo(BUnit, symbol);
-                    result2.SUnit = GetSingleInstrumentInfo(SUnit, symbol);
-                    result2.Instrument = GetSingleInstrumentInfo(Instrument, symbol);
-                    result2.SpreadType = GetSingleInstrumentInfo(SpreadType, symbol);
-                    result2.SpecificOCT = GetSingleInstrumentInfo(SpecificOCT, symbol);
-                    result2.SPecificReset = GetSingleInstrumentInfo(SPecificReset, symbol);
-                    result2.TickSizeUnderlying = GetSingleInstrumentInfo(TickSizeUnderlying, symbol);
-                    result2.ResetTime = GetSingleInstrumentInfo(ResetTime, symbol);
+                    result.QuoteSourceDenominator = GetSingleInstrumentInfo(quoteSourceDenom, symbol);
+                    result.TickSize = GetSingleInstrumentInfo(tickSize, symbol);
+                    result.TradableTime = GetSingleInstrumentInfo(tradableTime, symbol);
+                    result.Numerator = GetSingleInstrumentInfo(num, symbol);
+                    result.Denominator = GetSingleInstrumentInfo(denom, symbol);
+                    result.PointValue = GetSingleInstrumentInfo(pointValue, symbol);
+                    result.TradableOrderType = GetSingleInstrumentInfo(tradableOrderType, symbol);
+                    result.TradableTimeInForce = GetSingleInstrumentInfo(tradableTimeInForce, symbol);
+                    result.SettlementTime = GetSingleInstrumentInfo(settleTime, symbol);
+                    orderTypeMatrixText = GetSingleInstrumentInfo(orderTypeMatrix, symbol);
+                    result.HotMonth = GetSingleInstrumentInfo(HotMonth, symbol);
+                    result.HotMonth2 = GetSingleInstrumentInfo(HotMonth2, symbol);
+                    result.Currency = GetSingleInstrumentInfo(Currency, symbol);
+                    result.PositionEffect = GetSingleInstrumentInfo(Position, symbol);
+                    result.Underlying = GetSingleInstrumentInfo(Underlying, symbol);
+                    result.Underlying_F = GetSingleInstrumentInfo(Underlying_F, symbol);
+                    result.Future = GetSingleInstrumentInfo(Future, symbol);
+                    result.SetPRIADJ = GetSingleInstrumentInfo(SetPRIADJ, symbol);
+                    result.NewFormatOCT = GetSingleInstrumentInfo(NewFormatOCT, symbol);
+                    result.NewFormatReset = GetSingleInstrumentInfo(NewFormatReset, symbol);
+                    result.BULimit = GetSingleInstrumentInfo(BULimit, symbol);
+                    result.SULimit = GetSingleInstrumentInfo(SULimit, symbol);
+                    result.BUnit = GetSingleInstrumentInfo(BUnit, symbol);
+                    result.SUnit = GetSingleInstrumentInfo(SUnit, symbol);
+                    result.Instrument = GetSingleInstrumentInfo(Instrument, symbol);
+                    result.SpreadType = GetSingleInstrumentInfo(SpreadType, symbol);
+                    result.SpecificOCT = GetSingleInstrumentInfo(SpecificOCT, symbol);
+                    result.SPecificReset = GetSingleInstrumentInfo(SPecificReset, symbol);
+                    result.TickSizeUnderlying = GetSingleInstrumentInfo(TickSizeUnderlying, symbol);
+                    result.ResetTime = GetSingleInstrumentInfo(ResetTime, symbol);
                     // A missing or zero point value is forced to "1", so callers never multiply by
                     // 0.
-                    if (string.IsNullOrEmpty(result2.PointValue) || result2.PointValue == "0")
+                    if (string.IsNullOrEmpty(result.PointValue) || result.PointValue == "0")
                     {
-                        result2.PointValue = "1";
+                        result.PointValue = "1";
                     }
                     // Shanghai stock symbols with no tick size from the service default to 0.001.
-                    if (string.IsNullOrEmpty(result2.TickSize) && symbol.StartsWith("TC.S.SSE."))
+                    if (string.IsNullOrEmpty(result.TickSize) && symbol.StartsWith("TC.S.SSE."))
                     {
-                        result2.TickSize = "0.001";
+                        result.TickSize = "0.001";
                     }
-                    result2.TickSizeList = new List<TickSize>();
-                    result2.OrderTypeMatrix = new Dictionary<string, string>();
+                    result.TickSizeList = new List<TickSize>();
+                    result.OrderTypeMatrix = new Dictionary<string, string>();
                     double totalTradableHour = 0.0;
                     // TradableTime is a ';'-separated list of "HH:mm~HH:mm" sessions. For example,
                     // "08:45~13:45" adds 5 hours. A session that ends before its start, or at
                     // "24:00", ends on the next day. Entries without '~' are skipped.
-                    if (result2.TradableTime != "")
+                    if (result.TradableTime != "")
                     {
-                        string[] array = result2.TradableTime.Split(';');
-                        foreach (string value2 in array)
+                        string[] sessions = result.TradableTime.Split(';');
+                        foreach (string session in sessions)
                         {
-                            string[] array2 = value2.Split('~');
-                            if (array2.Length > 1)
+                            string[] beginEnd = session.Split('~');
+                            if (beginEnd.Length > 1)
                             {
-                                DateTime d = DateTime.ParseExact(array2[0], "HH:mm", CultureInfo.InvariantCulture);
-                                DateTime value = (array2[1] == "24:00") ? d.Date.AddDays(1) : DateTime.ParseExact(array2[1], "HH:mm", CultureInfo.InvariantCulture);
-                                TimeSpan timeSpan = value - d;
+                                DateTime begin = DateTime.ParseExact(beginEnd[0], "HH:mm", CultureInfo.InvariantCulture);
+                                DateTime end = (beginEnd[1] == "24:00") ? begin.Date.AddDays(1) : DateTime.ParseExact(beginEnd[1], "HH:mm", CultureInfo.InvariantCulture);
+                                TimeSpan timeSpan = end - begin;
                                 if (timeSpan.Ticks < 0)
                                 {
                                     timeSpan = timeSpan.Add(TimeSpan.FromDays(1));
@@ -562,10 +560,10 @@ namespace TCoreAPI
                     {
                         totalTradableHour = 24.0;
                     }
-                    result2.TotalTradableHour = totalTradableHour;
-                    if (PriceDigits.StartsWith("["))
+                    result.TotalTradableHour = totalTradableHour;
+                    if (orderTypeMatrixText.StartsWith("["))
                     {
-                        JArray jArray = JsonConvert.DeserializeObject(PriceDigits) as JArray;
+                        JArray jArray = JsonConvert.DeserializeObject(orderTypeMatrixText) as JArray;
                         if (jArray != null)
                         {
                             try
@@ -574,10 +572,10 @@ namespace TCoreAPI
                                 // overwrites the same four keys.
                                 foreach (JObject item in jArray)
                                 {
-                                    result2.OrderTypeMatrix["BeginHHmm"] = item["BeginHHmm"].ToString();
-                                    result2.OrderTypeMatrix["EndHHmm"] = item["EndHHmm"].ToString();
-                                    result2.OrderTypeMatrix["LIMIT"] = item["LIMIT"].ToString();
-                                    result2.OrderTypeMatrix["MARKET"] = item["MARKET"].ToString();
+                                    result.OrderTypeMatrix["BeginHHmm"] = item["BeginHHmm"].ToString();
+                                    result.OrderTypeMatrix["EndHHmm"] = item["EndHHmm"].ToString();
+                                    result.OrderTypeMatrix["LIMIT"] = item["LIMIT"].ToString();
+                                    result.OrderTypeMatrix["MARKET"] = item["MARKET"].ToString();
                                 }
                             }
                             catch (Exception ex)
@@ -586,68 +584,68 @@ namespace TCoreAPI
                             }
                         }
                     }
-                    decimal result3 = default(decimal);
+                    decimal plainTickSize = 0m;
                     // TickSize comes in three forms: a plain decimal (one band starting at 0), a
                     // JSON array of {"p": band start, "v": tick}, or "start:tick;start:tick". In
                     // the last two forms the first band's tick replaces TickSize, so later
                     // decimal-place counting uses it.
-                    if (!decimal.TryParse(result2.TickSize, out result3))
+                    if (!decimal.TryParse(result.TickSize, out plainTickSize))
                     {
-                        if (result2.TickSize.StartsWith("["))
+                        if (result.TickSize.StartsWith("["))
                         {
-                            JArray jArray2 = JsonConvert.DeserializeObject(result2.TickSize) as JArray;
-                            if (jArray2 != null)
+                            JArray jBands = JsonConvert.DeserializeObject(result.TickSize) as JArray;
+                            if (jBands != null)
                             {
                                 try
                                 {
-                                    for (int i = 0; i < jArray2.Count; i++)
+                                    for (int i = 0; i < jBands.Count; i++)
                                     {
-                                        JObject jObject2 = jArray2[i] as JObject;
-                                        decimal result4 = default(decimal);
+                                        JObject jBand = jBands[i] as JObject;
+                                        decimal bandPrice = 0m;
                                         // An unparsable "p" or "v" becomes 0 instead of skipping
                                         // the band.
-                                        decimal.TryParse(jObject2["p"].ToString(), out result4);
-                                        decimal result5 = default(decimal);
-                                        decimal.TryParse(jObject2["v"].ToString(), out result5);
-                                        TickSize item2 = default(TickSize);
-                                        item2.price = result4;
-                                        item2.value = result5;
-                                        result2.TickSizeList.Add(item2);
+                                        decimal.TryParse(jBand["p"].ToString(), out bandPrice);
+                                        decimal bandTick = 0m;
+                                        decimal.TryParse(jBand["v"].ToString(), out bandTick);
+                                        TickSize band = default(TickSize);
+                                        band.price = bandPrice;
+                                        band.value = bandTick;
+                                        result.TickSizeList.Add(band);
                                         if (i == 0)
                                         {
-                                            result2.TickSize = result5.ToString();
+                                            result.TickSize = bandTick.ToString();
                                         }
                                     }
                                 }
-                                catch (Exception ex2)
+                                catch (Exception ex)
                                 {
-                                    Func.SystemLogger(Define.LogStatus.warn, null, new string[] { ex2.Message + Environment.NewLine + ex2.StackTrace });
+                                    Func.SystemLogger(Define.LogStatus.warn, null, new string[] { ex.Message + Environment.NewLine + ex.StackTrace });
                                 }
                             }
                         }
                         else
                         {
-                            string[] array3 = result2.TickSize.Split(';');
-                            for (int j = 0; j < array3.Length; j++)
+                            string[] bandTexts = result.TickSize.Split(';');
+                            for (int j = 0; j < bandTexts.Length; j++)
                             {
                                 // Blank entries from a trailing ';' are skipped. Entries without
                                 // ':' add no band.
-                                if (!(array3[j].Trim() == ""))
+                                if (!(bandTexts[j].Trim() == ""))
                                 {
-                                    string[] array4 = array3[j].Split(':');
-                                    decimal result6 = default(decimal);
-                                    decimal result7 = default(decimal);
-                                    if (array4.Length > 1)
+                                    string[] priceTick = bandTexts[j].Split(':');
+                                    decimal bandPrice = 0m;
+                                    decimal bandTick = 0m;
+                                    if (priceTick.Length > 1)
                                     {
-                                        decimal.TryParse(array4[0], out result6);
-                                        decimal.TryParse(array4[1], out result7);
-                                        TickSize item3 = default(TickSize);
-                                        item3.price = result6;
-                                        item3.value = result7;
-                                        result2.TickSizeList.Add(item3);
+                                        decimal.TryParse(priceTick[0], out bandPrice);
+                                        decimal.TryParse(priceTick[1], out bandTick);
+                                        TickSize band = default(TickSize);
+                                        band.price = bandPrice;
+                                        band.value = bandTick;
+                                        result.TickSizeList.Add(band);
                                         if (j == 0)
                                         {
-                                            result2.TickSize = result7.ToString();
+                                            result.TickSize = bandTick.ToString();
                                         }
                                     }
                                 }
@@ -656,44 +654,43 @@ namespace TCoreAPI
                     }
                     else
                     {
-                        TickSize item4 = default(TickSize);
-                        item4.price = 0m;
-                        item4.value = result3;
-                        result2.TickSizeList.Add(item4);
+                        TickSize band = default(TickSize);
+                        band.price = 0m;
+                        band.value = plainTickSize;
+                        result.TickSizeList.Add(band);
                     }
                     // Empty denominator and numerator fields become "1", which the display code
                     // treats as "no fraction".
-                    if (result2.QuoteSourceDenominator == "")
+                    if (result.QuoteSourceDenominator == "")
                     {
-                        result2.QuoteSourceDenominator = "1";
+                        result.QuoteSourceDenominator = "1";
                     }
-                    if (result2.Numerator == "")
+                    if (result.Numerator == "")
                     {
-                        result2.Numerator = "1";
+                        result.Numerator = "1";
                     }
-                    if (result2.Denominator == "")
+                    if (result.Denominator == "")
                     {
-                        result2.Denominator = "1";
+                        result.Denominator = "1";
                     }
-                    decimal result8 = default(decimal);
+                    decimal pointValueNumber = 0m;
                     // Only entries whose point value parses as positive are cached. Anything else
                     // is rebuilt on every call.
-                    if (!string.IsNullOrEmpty(result2.PointValue) && decimal.TryParse(result2.PointValue, out result8) && result8 > 0m)
+                    if (!string.IsNullOrEmpty(result.PointValue) && decimal.TryParse(result.PointValue, out pointValueNumber) && pointValueNumber > 0m)
                     {
-                        hash_InstrumentInfo[symbol] = result2;
+                        hash_InstrumentInfo[symbol] = result;
                     }
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
-                Func.SystemLogger(Define.LogStatus.warn, null, new string[] { ex3.Message + Environment.NewLine + ex3.StackTrace });
+                Func.SystemLogger(Define.LogStatus.warn, null, new string[] { ex.Message + Environment.NewLine + ex.StackTrace });
                 // On any failure the caller gets a default struct whose lists and dictionaries are
                 // null. TickSizeList users such as GetPriceTickSize then throw inside their own
                 // catch blocks.
-                InstrumentInfo result9 = default(InstrumentInfo);
-                return result9;
+                return default(InstrumentInfo);
             }
-            return result2;
+            return result;
         }
 
         /**
