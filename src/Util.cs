@@ -780,15 +780,15 @@ namespace TCoreAPI
          */
         public static string GetProductShowName2(string symbol)
         {
-            string symbol2 = symbol;
+            string originalSymbol = symbol;
             string result = "";
             if (symbol != "")
             {
                 try
                 {
-                    if (dict_symbol_showName2.ContainsKey(symbol2))
+                    if (dict_symbol_showName2.ContainsKey(originalSymbol))
                     {
-                        result = dict_symbol_showName2[symbol2];
+                        result = dict_symbol_showName2[originalSymbol];
                     }
                     else
                     {
@@ -834,19 +834,18 @@ namespace TCoreAPI
                             // When the product segment ends with the adjustment code, the code is
                             // cut off the product. In the dated branch it is appended after the
                             // strike instead. For example, "TXO 2403 C18000".
-                            string text = GetSingleInstrumentInfo("SetPRIADJ", symbol);
-                            if (text == null)
+                            string setPriAdj = GetSingleInstrumentInfo("SetPRIADJ", symbol);
+                            if (setPriAdj == null)
                             {
-                                text = "";
+                                setPriAdj = "";
                             }
-                            if (text != "")
+                            if (setPriAdj != "")
                             {
-                                string[] array2 = symbol.Split('.');
-                                if (array2.Length >= 4 && array2[3].EndsWith(text))
+                                string[] segments = symbol.Split('.');
+                                if (segments.Length >= 4 && segments[3].EndsWith(setPriAdj))
                                 {
-                                    int length = text.Length;
-                                    string text2 = array2[3].Substring(0, array2[3].Length - length);
-                                    symbol = symbol.Replace("." + array2[3], "." + text2);
+                                    string product = segments[3].Substring(0, segments[3].Length - setPriAdj.Length);
+                                    symbol = symbol.Replace("." + segments[3], "." + product);
                                     array = symbol.Split('.');
                                 }
                             }
@@ -855,23 +854,23 @@ namespace TCoreAPI
                             // is not cached.
                             if (array[4].ToUpper() == "HOT")
                             {
-                                string text3 = array[6];
+                                string strike = array[6];
                                 if (array.Length > 7)
                                 {
-                                    text3 = array[6] + "." + array[7];
+                                    strike = array[6] + "." + array[7];
                                 }
-                                string text4 = array[5];
-                                result = array[3] + " " + array[4] + " " + text4 + text3;
+                                string callPut = array[5];
+                                result = array[3] + " " + array[4] + " " + callPut + strike;
                             }
                             else
                             {
-                                string text5 = array[6];
+                                string strike = array[6];
                                 if (array.Length > 7)
                                 {
-                                    text5 = array[6] + "." + array[7];
+                                    strike = array[6] + "." + array[7];
                                 }
-                                string text6 = array[5];
-                                result = array[3] + " " + array[4].Substring(2, 4) + " " + text6 + text5 + text;
+                                string callPut = array[5];
+                                result = array[3] + " " + array[4].Substring(2, 4) + " " + callPut + strike + setPriAdj;
                             }
                         }
                         else
@@ -879,7 +878,7 @@ namespace TCoreAPI
                             result = symbol;
                         }
                         // Cached under the original symbol, before any adjustment-code rewriting.
-                        dict_symbol_showName2[symbol2] = result;
+                        dict_symbol_showName2[originalSymbol] = result;
                     }
                 }
                 catch (Exception ex)
@@ -896,15 +895,15 @@ namespace TCoreAPI
          */
         public static string GetProductShowName3(string symbol)
         {
-            string symbol2 = symbol;
+            string originalSymbol = symbol;
             string result = "";
             if (symbol != "")
             {
                 try
                 {
-                    if (dict_symbol_showName3.ContainsKey(symbol2))
+                    if (dict_symbol_showName3.ContainsKey(originalSymbol))
                     {
-                        result = dict_symbol_showName3[symbol2];
+                        result = dict_symbol_showName3[originalSymbol];
                     }
                     else
                     {
@@ -944,50 +943,49 @@ namespace TCoreAPI
                         }
                         else if (symbol.StartsWith("TC.O."))
                         {
-                            string text = GetSingleInstrumentInfo("SetPRIADJ", symbol);
-                            if (text == null)
+                            string setPriAdj = GetSingleInstrumentInfo("SetPRIADJ", symbol);
+                            if (setPriAdj == null)
                             {
-                                text = "";
+                                setPriAdj = "";
                             }
-                            if (text != "")
+                            if (setPriAdj != "")
                             {
-                                string[] array2 = symbol.Split('.');
-                                if (array2.Length >= 4 && array2[3].EndsWith(text))
+                                string[] segments = symbol.Split('.');
+                                if (segments.Length >= 4 && segments[3].EndsWith(setPriAdj))
                                 {
-                                    int length = text.Length;
-                                    string text2 = array2[3].Substring(0, array2[3].Length - length);
-                                    symbol = symbol.Replace("." + array2[3], "." + text2);
+                                    string product = segments[3].Substring(0, segments[3].Length - setPriAdj.Length);
+                                    symbol = symbol.Replace("." + segments[3], "." + product);
                                     array = symbol.Split('.');
                                 }
                             }
                             if (array[4].ToUpper() == "HOT")
                             {
-                                string text3 = array[6];
+                                string strike = array[6];
                                 if (array.Length > 7)
                                 {
-                                    text3 = array[6] + "." + array[7];
+                                    strike = array[6] + "." + array[7];
                                 }
-                                string text4 = array[5];
+                                string callPut = array[5];
                                 // Same parts as GetProductShowName2 in reverse order. For example,
                                 // "18000-C 2403 TXO".
-                                result = text3 + "-" + text4 + " " + array[4] + " " + array[3];
+                                result = strike + "-" + callPut + " " + array[4] + " " + array[3];
                             }
                             else
                             {
-                                string text5 = array[6];
+                                string strike = array[6];
                                 if (array.Length > 7)
                                 {
-                                    text5 = array[6] + "." + array[7];
+                                    strike = array[6] + "." + array[7];
                                 }
-                                string text6 = array[5];
-                                result = text5 + text + "-" + text6 + " " + array[4].Substring(2, 4) + " " + array[3];
+                                string callPut = array[5];
+                                result = strike + setPriAdj + "-" + callPut + " " + array[4].Substring(2, 4) + " " + array[3];
                             }
                         }
                         else
                         {
                             result = symbol;
                         }
-                        dict_symbol_showName3[symbol2] = result;
+                        dict_symbol_showName3[originalSymbol] = result;
                     }
                 }
                 catch (Exception ex)
@@ -1004,7 +1002,7 @@ namespace TCoreAPI
          */
         public static string GetProductShowNameWithSetPRIADJ(string symbol, string SetPRIADJ)
         {
-            string symbol2 = symbol;
+            string originalSymbol = symbol;
             string result = "";
             try
             {
@@ -1013,22 +1011,22 @@ namespace TCoreAPI
                 // parsing.
                 if (Func.GetAppCommonProperty("OrderManager_STK", "").ToString() == "1")
                 {
-                    string underlying = GetInstrumentInfo(symbol2).Underlying ?? "";
-                    if (symbol2.StartsWith("TC.O.") && underlying.StartsWith("TC.S."))
+                    string underlying = GetInstrumentInfo(originalSymbol).Underlying ?? "";
+                    if (originalSymbol.StartsWith("TC.O.") && underlying.StartsWith("TC.S."))
                     {
-                        result = GetInstrumentInfo(symbol2).Instrument;
+                        result = GetInstrumentInfo(originalSymbol).Instrument;
                         if (result != "")
                         {
-                            dict_symbol_showNameSetPRIADJ[symbol2] = result;
+                            dict_symbol_showNameSetPRIADJ[originalSymbol] = result;
                             return result;
                         }
                     }
                 }
                 if (symbol != "")
                 {
-                    if (dict_symbol_showNameSetPRIADJ.ContainsKey(symbol2))
+                    if (dict_symbol_showNameSetPRIADJ.ContainsKey(originalSymbol))
                     {
-                        result = dict_symbol_showNameSetPRIADJ[symbol2];
+                        result = dict_symbol_showNameSetPRIADJ[originalSymbol];
                     }
                     else
                     {
@@ -1080,54 +1078,53 @@ namespace TCoreAPI
                             }
                             if (SetPRIADJ != "")
                             {
-                                string[] array3 = symbol.Split('.');
-                                if (array3.Length >= 4 && array3[3].EndsWith(SetPRIADJ))
+                                string[] segments = symbol.Split('.');
+                                if (segments.Length >= 4 && segments[3].EndsWith(SetPRIADJ))
                                 {
-                                    int length = SetPRIADJ.Length;
-                                    string text = array3[3].Substring(0, array3[3].Length - length);
-                                    symbol = symbol.Replace("." + array3[3], "." + text);
+                                    string product = segments[3].Substring(0, segments[3].Length - SetPRIADJ.Length);
+                                    symbol = symbol.Replace("." + segments[3], "." + product);
                                     array = symbol.Split('.');
                                 }
                             }
-                            string text2 = array[6];
+                            string strike = array[6];
                             if (array.Length > 7)
                             {
-                                text2 = array[6] + "." + array[7];
+                                strike = array[6] + "." + array[7];
                             }
-                            string text3 = array[5];
+                            string callPut = array[5];
                             // The C/P letter is replaced by an exchange-group-specific localized
                             // word. Any letter other than "C" is treated as a put.
                             if (symbol.StartsWith("TC.O.SSE") || symbol.StartsWith("TC.O.SZSE"))
                             {
-                                if (text3.ToUpper() == "C")
+                                if (callPut.ToUpper() == "C")
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k01", "C").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k01", "C").ToString();
                                 }
                                 else
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k02", "P").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k02", "P").ToString();
                                 }
                             }
                             else if (symbol.StartsWith("TC.O.TWF"))
                             {
-                                if (text3.ToUpper() == "C")
+                                if (callPut.ToUpper() == "C")
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k03", "C").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k03", "C").ToString();
                                 }
                                 else
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k04", "P").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k04", "P").ToString();
                                 }
                             }
                             else if (symbol.StartsWith("TC.O.CFFEX") || symbol.StartsWith("TC.O.DCE") || symbol.StartsWith("TC.O.CZCE") || symbol.StartsWith("TC.O.SHFE"))
                             {
-                                if (text3.ToUpper() == "C")
+                                if (callPut.ToUpper() == "C")
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k05", "C").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k05", "C").ToString();
                                 }
                                 else
                                 {
-                                    text3 = Func.GetResource("TCoreAPI.ProductName.k06", "P").ToString();
+                                    callPut = Func.GetResource("TCoreAPI.ProductName.k06", "P").ToString();
                                 }
                             }
                             // The adjustment code always follows the strike here. For example,
@@ -1135,22 +1132,22 @@ namespace TCoreAPI
                             // the localized word.
                             if (array[4].ToUpper().StartsWith("HOT"))
                             {
-                                result = array[3] + " " + array[4] + " " + text2 + SetPRIADJ + " " + text3;
+                                result = array[3] + " " + array[4] + " " + strike + SetPRIADJ + " " + callPut;
                             }
                             else if (array[4].StartsWith("20"))
                             {
                                 if (array[4].Length >= 6)
                                 {
-                                    result = array[3] + " " + array[4].Substring(2, 4) + " " + text2 + SetPRIADJ + " " + text3;
+                                    result = array[3] + " " + array[4].Substring(2, 4) + " " + strike + SetPRIADJ + " " + callPut;
                                 }
                                 else
                                 {
-                                    result = array[3] + " " + array[4] + " " + text2 + SetPRIADJ + " " + text3;
+                                    result = array[3] + " " + array[4] + " " + strike + SetPRIADJ + " " + callPut;
                                 }
                             }
                             else
                             {
-                                result = array[3] + " " + array[4] + " " + text2 + SetPRIADJ + " " + text3;
+                                result = array[3] + " " + array[4] + " " + strike + SetPRIADJ + " " + callPut;
                             }
                         }
                         else
@@ -1160,7 +1157,7 @@ namespace TCoreAPI
                         // Cached under the original symbol. The cache is never cleared here and
                         // ignores the SetPRIADJ argument, so a later call with a different code
                         // returns the first result.
-                        dict_symbol_showNameSetPRIADJ[symbol2] = result;
+                        dict_symbol_showNameSetPRIADJ[originalSymbol] = result;
                     }
                 }
             }
