@@ -1176,26 +1176,25 @@ namespace TCoreAPI
         {
             try
             {
-                string result = "";
+                string spreadLabel = "";
                 string[] array = _Symbol.Split('.');
                 // A resource keyed by spread type and exchange (the third segment) wins over the
                 // generic spread-type resource. An explicit _SpreadTypeString overrides both.
                 if (array.Length >= 3)
                 {
-                    string text = array[2];
-                    result = Func.GetResource("TCoreAPI.SpreadType.k" + _SpreadType + "." + text, "").ToString();
+                    spreadLabel = Func.GetResource("TCoreAPI.SpreadType.k" + _SpreadType + "." + array[2], "").ToString();
                 }
                 if (!string.IsNullOrEmpty(_SpreadTypeString))
                 {
-                    result = _SpreadTypeString;
+                    spreadLabel = _SpreadTypeString;
                 }
-                if (result == "")
+                if (spreadLabel == "")
                 {
-                    result = Func.GetResource("TCoreAPI.SpreadType.k" + _SpreadType, "").ToString();
+                    spreadLabel = Func.GetResource("TCoreAPI.SpreadType.k" + _SpreadType, "").ToString();
                 }
                 // Without a usable spread label, a "^" spread is named "A & B" from its legs, and
                 // a plain symbol by its own names.
-                if (string.IsNullOrEmpty(_SpreadType) || _SpreadType == "0" || string.IsNullOrEmpty(result))
+                if (string.IsNullOrEmpty(_SpreadType) || _SpreadType == "0" || string.IsNullOrEmpty(spreadLabel))
                 {
                     if (_Symbol.IndexOf("^") > 0)
                     {
@@ -1221,8 +1220,8 @@ namespace TCoreAPI
                 }
                 else
                 {
-                    _Product = result;
-                    _ProductName = result;
+                    _Product = spreadLabel;
+                    _ProductName = spreadLabel;
                     string productShowName = GetProductShowName(_SymbolA);
                     string productShowName2 = GetProductShowName(_SymbolB);
                     if (productShowName != "" && productShowName2 != "")
@@ -1234,28 +1233,28 @@ namespace TCoreAPI
                         // When leg names are unavailable, the "^" symbol is split: the part before
                         // "^" loses its first three segments, then " & " and the suffix are
                         // appended.
-                        string[] array2 = _Symbol.Split('^');
-                        if (array2.Length > 1)
+                        string[] legs = _Symbol.Split('^');
+                        if (legs.Length > 1)
                         {
-                            productShowName = array2[0];
-                            string[] array3 = productShowName.Split('.');
-                            if (array3.Length > 3)
+                            productShowName = legs[0];
+                            string[] segments = productShowName.Split('.');
+                            if (segments.Length > 3)
                             {
                                 productShowName = "";
-                                for (int i = 3; i < array3.Length; i++)
+                                for (int i = 3; i < segments.Length; i++)
                                 {
                                     if (productShowName.Length > 0)
                                     {
                                         productShowName += ".";
                                     }
-                                    productShowName += array3[i];
+                                    productShowName += segments[i];
                                 }
                             }
                             if (productShowName == "")
                             {
-                                productShowName = array2[0];
+                                productShowName = legs[0];
                             }
-                            productShowName2 = array2[1];
+                            productShowName2 = legs[1];
                             _Product = _Product + " " + productShowName + " & " + productShowName2;
                         }
                         else
@@ -1279,28 +1278,28 @@ namespace TCoreAPI
                     }
                     else
                     {
-                        string[] array2 = _Symbol.Split('^');
-                        if (array2.Length > 1)
+                        string[] legs = _Symbol.Split('^');
+                        if (legs.Length > 1)
                         {
-                            symbolName = array2[0];
-                            string[] array4 = symbolName.Split('.');
-                            if (array4.Length > 3)
+                            symbolName = legs[0];
+                            string[] segments = symbolName.Split('.');
+                            if (segments.Length > 3)
                             {
                                 symbolName = "";
-                                for (int j = 3; j < array4.Length; j++)
+                                for (int j = 3; j < segments.Length; j++)
                                 {
                                     if (symbolName.Length > 0)
                                     {
                                         symbolName += ".";
                                     }
-                                    symbolName += array4[j];
+                                    symbolName += segments[j];
                                 }
                             }
                             if (symbolName == "")
                             {
-                                symbolName = array2[0];
+                                symbolName = legs[0];
                             }
-                            symbolName2 = array2[1];
+                            symbolName2 = legs[1];
                             _ProductName = _ProductName + " " + symbolName + " & " + symbolName2;
                         }
                         else
@@ -1428,9 +1427,9 @@ namespace TCoreAPI
                 }
                 // When no band starts below the price (for example, price 0 with a first band at
                 // 0), the result stays 0.
-                for (int num = instrumentInfo.TickSizeList.Count - 1; num >= 0; num--)
+                for (int i = instrumentInfo.TickSizeList.Count - 1; i >= 0; i--)
                 {
-                    TickSize tickSize = instrumentInfo.TickSizeList[num];
+                    TickSize tickSize = instrumentInfo.TickSizeList[i];
                     if (price > tickSize.price)
                     {
                         result = tickSize.value;
@@ -1460,19 +1459,19 @@ namespace TCoreAPI
                 }
                 else
                 {
-                    for (int num = instrumentInfo.TickSizeList.Count - 1; num >= 0; num--)
+                    for (int i = instrumentInfo.TickSizeList.Count - 1; i >= 0; i--)
                     {
-                        TickSize tickSize = instrumentInfo.TickSizeList[num];
+                        TickSize tickSize = instrumentInfo.TickSizeList[i];
                         if (price == tickSize.price)
                         {
-                            if (num == 0)
+                            if (i == 0)
                             {
                                 list.Add(tickSize.value);
                                 list.Add(tickSize.value);
                                 break;
                             }
-                            TickSize tickSize2 = instrumentInfo.TickSizeList[num - 1];
-                            list.Add(tickSize2.value);
+                            TickSize lowerTickSize = instrumentInfo.TickSizeList[i - 1];
+                            list.Add(lowerTickSize.value);
                             list.Add(tickSize.value);
                             break;
                         }
@@ -1480,13 +1479,13 @@ namespace TCoreAPI
                     // Prices strictly inside a band use that band's tick in both directions.
                     if (list.Count == 0)
                     {
-                        for (int num2 = instrumentInfo.TickSizeList.Count - 1; num2 >= 0; num2--)
+                        for (int i = instrumentInfo.TickSizeList.Count - 1; i >= 0; i--)
                         {
-                            TickSize tickSize3 = instrumentInfo.TickSizeList[num2];
-                            if (price > tickSize3.price)
+                            TickSize tickSize = instrumentInfo.TickSizeList[i];
+                            if (price > tickSize.price)
                             {
-                                list.Add(tickSize3.value);
-                                list.Add(tickSize3.value);
+                                list.Add(tickSize.value);
+                                list.Add(tickSize.value);
                                 break;
                             }
                         }
@@ -1532,8 +1531,8 @@ namespace TCoreAPI
                 {
                     while (tick < 0)
                     {
-                        List<decimal> list2 = GetPriceTickSize2(symbol, result);
-                        result -= list2[0];
+                        List<decimal> list = GetPriceTickSize2(symbol, result);
+                        result -= list[0];
                         tick++;
                     }
                 }
@@ -1568,32 +1567,32 @@ namespace TCoreAPI
                 InstrumentInfo instrumentInfo = GetInstrumentInfo(symbol);
                 // -1 means the decimal places are unknown. The value is then printed as it comes,
                 // without rounding.
-                int num = -1;
+                int digits = -1;
                 if (dict_symbol_digit.ContainsKey(symbol))
                 {
-                    num = dict_symbol_digit[symbol];
+                    digits = dict_symbol_digit[symbol];
                 }
                 else
                 {
-                    string text = "";
+                    string month = "";
                     string[] array = symbol.Split('.');
                     if (array.Length > 4)
                     {
-                        text = array[4];
+                        month = array[4];
                     }
                     // A futures symbol with no fifth segment takes its decimal places from the
                     // underlying tick size instead of its own. For example, "0.25" gives 2 places.
-                    if (symbol.StartsWith("TC.F.") && string.IsNullOrEmpty(text))
+                    if (symbol.StartsWith("TC.F.") && string.IsNullOrEmpty(month))
                     {
                         if (instrumentInfo.TickSizeUnderlying != null && instrumentInfo.TickSizeUnderlying != "")
                         {
                             if (instrumentInfo.TickSizeUnderlying.Contains("."))
                             {
-                                num = instrumentInfo.TickSizeUnderlying.Split('.')[1].Length;
+                                digits = instrumentInfo.TickSizeUnderlying.Split('.')[1].Length;
                             }
                             else
                             {
-                                num = 0;
+                                digits = 0;
                             }
                         }
                     }
@@ -1601,24 +1600,24 @@ namespace TCoreAPI
                     {
                         if (instrumentInfo.TickSize.Contains("."))
                         {
-                            num = instrumentInfo.TickSize.Split('.')[1].Length;
+                            digits = instrumentInfo.TickSize.Split('.')[1].Length;
                         }
                         else
                         {
-                            num = 0;
+                            digits = 0;
                         }
                     }
                     // Any symbol ending in "V", in either case, is always shown with zero decimal
                     // places, overriding the tick-size count.
                     if (symbol.ToUpper().EndsWith("V"))
                     {
-                        num = 0;
+                        digits = 0;
                     }
                     // The digit count is cached per symbol the first time it is known. A later
                     // tick-size change for that symbol does not alter it.
-                    if (num != -1)
+                    if (digits != -1)
                     {
-                        dict_symbol_digit[symbol] = num;
+                        dict_symbol_digit[symbol] = digits;
                     }
                 }
                 // These two checks come after the digit lookup, so a zero or long.MinValue price
@@ -1631,102 +1630,88 @@ namespace TCoreAPI
                 {
                     return "-";
                 }
-                double result = 0.0;
-                double result2 = 0.0;
-                double.TryParse(instrumentInfo.Numerator, out result);
-                double.TryParse(instrumentInfo.Denominator, out result2);
-                result = ((result <= 0.0) ? 1.0 : result);
-                result2 = ((result2 <= 0.0) ? 1.0 : result2);
-                if (result != 1.0 || result2 != 1.0)
+                double numerator = 0.0;
+                double denominator = 0.0;
+                double.TryParse(instrumentInfo.Numerator, out numerator);
+                double.TryParse(instrumentInfo.Denominator, out denominator);
+                numerator = numerator <= 0.0 ? 1.0 : numerator;
+                denominator = denominator <= 0.0 ? 1.0 : denominator;
+                if (numerator != 1.0 || denominator != 1.0)
                 {
                     // Prices arrive as integers scaled by 10^10, and the numerator multiplies the
                     // scaled value. For example, price 1015625000000 with Numerator 1 gives
                     // 101.5625.
-                    double num2 = (double)price / 10000000000.0 * result;
+                    double value = (double)price / 10000000000.0 * numerator;
                     // A denominator of exactly "1" means the numerator only scales the price, so a
                     // decimal is printed instead of a fraction.
                     if (instrumentInfo.Denominator == "1")
                     {
-                        if (num == -1)
+                        if (digits == -1)
                         {
-                            return dict_symbol_price[symbol + "," + price] = num2.ToString();
+                            return dict_symbol_price[symbol + "," + price] = value.ToString();
                         }
-                        if (num == 0)
+                        if (digits == 0)
                         {
-                            double num3 = Math.Floor(num2);
-                            return dict_symbol_price[symbol + "," + price] = num3.ToString();
+                            return dict_symbol_price[symbol + "," + price] = Math.Floor(value).ToString();
                         }
-                        double num4 = Math.Round(num2, num, MidpointRounding.AwayFromZero);
-                        return dict_symbol_price[symbol + "," + price] = num4.ToString();
+                        return dict_symbol_price[symbol + "," + price] = Math.Round(value, digits, MidpointRounding.AwayFromZero).ToString();
                     }
 
                     // For a fractional quote, the integer part is kept and only the decimal part
                     // is multiplied by the denominator. For example, 101.5625 with Denominator 32
                     // gives 0.5625 × 32 = 18, shown as "101 18/32".
-                    string[] array;
-                    if (num2.ToString().Contains('.'))
+                    if (value.ToString().Contains('.'))
                     {
-                        array = num2.ToString().Split('.');
-                        string text2 = array[0];
-                        double num5;
-                        string text3;
-                        if (num == -1)
+                        string[] parts = value.ToString().Split('.');
+                        string whole = parts[0];
+                        string fraction;
+                        if (digits == -1)
                         {
-                            num5 = double.Parse("0." + array[1]) * result2;
-                            text3 = num5.ToString();
+                            fraction = (double.Parse("0." + parts[1]) * denominator).ToString();
                         }
-                        else if (num == 0)
+                        else if (digits == 0)
                         {
-                            double num6 = Math.Floor(double.Parse("0." + array[1]) * result2);
-                            text3 = num6.ToString();
+                            fraction = Math.Floor(double.Parse("0." + parts[1]) * denominator).ToString();
                         }
                         else
                         {
-                            num5 = Math.Round(double.Parse("0." + array[1]) * result2, num, MidpointRounding.AwayFromZero);
-                            text3 = num5.ToString();
+                            fraction = Math.Round(double.Parse("0." + parts[1]) * denominator, digits, MidpointRounding.AwayFromZero).ToString();
                         }
-                        string denominator = instrumentInfo.Denominator;
                         // A zero whole part together with a zero numerator is shown as "-" rather
                         // than "0 0/32".
-                        if (text2 == "0" && text3 == "0")
+                        if (whole == "0" && fraction == "0")
                         {
                             return dict_symbol_price[symbol + "," + price] = "-";
                         }
-                        string text4 = text2 + " " + text3 + "/" + denominator;
-                        return dict_symbol_price[symbol + "," + price] = text4;
+                        return dict_symbol_price[symbol + "," + price] = whole + " " + fraction + "/" + instrumentInfo.Denominator;
                     }
                     else
                     {
-                        if (num2.ToString() == "0")
+                        if (value.ToString() == "0")
                         {
                             return dict_symbol_price[symbol + "," + price] = "0";
                         }
                         // With no decimal part the numerator is 0. showZeroNumerator decides
                         // whether "101 0/32" or plain "101" is shown.
-                        string text5 = num2 + " 0/" + instrumentInfo.Denominator;
                         if (showZeroNumerator)
                         {
-                            return dict_symbol_price[symbol + "," + price] = text5;
+                            return dict_symbol_price[symbol + "," + price] = value + " 0/" + instrumentInfo.Denominator;
                         }
-                        text5 = num2.ToString();
-                        return dict_symbol_price[symbol + "," + price] = text5;
+                        return dict_symbol_price[symbol + "," + price] = value.ToString();
                     }
                 }
                 // Plain decimal path. Normalize strips trailing zeros left after the division,
                 // e.g. 1234.5000000000 becomes 1234.5.
                 // With the decimal places unknown (no instrument info yet) the text is not cached.
-                if (num == -1)
+                if (digits == -1)
                 {
-                    string text6 = Normalize((decimal)price / 10000000000m).ToString();
-                    return text6;
+                    return Normalize((decimal)price / 10000000000m).ToString();
                 }
-                if (num == 0)
+                if (digits == 0)
                 {
-                    string text7 = Normalize(Math.Round((decimal)price / 10000000000m, num, MidpointRounding.AwayFromZero)).ToString();
-                    return dict_symbol_price[symbol + "," + price] = text7;
+                    return dict_symbol_price[symbol + "," + price] = Normalize(Math.Round((decimal)price / 10000000000m, digits, MidpointRounding.AwayFromZero)).ToString();
                 }
-                string text8 = Normalize(Math.Round((decimal)price / 10000000000m, num, MidpointRounding.AwayFromZero)).ToString();
-                return dict_symbol_price[symbol + "," + price] = text8;
+                return dict_symbol_price[symbol + "," + price] = Normalize(Math.Round((decimal)price / 10000000000m, digits, MidpointRounding.AwayFromZero)).ToString();
             }
             catch (Exception ex)
             {
@@ -1746,25 +1731,25 @@ namespace TCoreAPI
                 {
                     return Func.GetResource("TCoreAPI.k001", "Market").ToString();
                 }
-                int num = -1;
+                int digits = -1;
                 InstrumentInfo instrumentInfo = GetInstrumentInfo(symbol);
-                string text = "";
+                string month = "";
                 string[] array = symbol.Split('.');
                 if (array.Length > 4)
                 {
-                    text = array[4];
+                    month = array[4];
                 }
-                if (symbol.StartsWith("TC.F.") && string.IsNullOrEmpty(text))
+                if (symbol.StartsWith("TC.F.") && string.IsNullOrEmpty(month))
                 {
                     if (instrumentInfo.TickSizeUnderlying != null && instrumentInfo.TickSizeUnderlying != "")
                     {
                         if (instrumentInfo.TickSizeUnderlying.Contains("."))
                         {
-                            num = instrumentInfo.TickSizeUnderlying.Split('.')[1].Length;
+                            digits = instrumentInfo.TickSizeUnderlying.Split('.')[1].Length;
                         }
                         else
                         {
-                            num = 0;
+                            digits = 0;
                         }
                     }
                 }
@@ -1772,22 +1757,22 @@ namespace TCoreAPI
                 {
                     if (instrumentInfo.TickSize.Contains("."))
                     {
-                        num = instrumentInfo.TickSize.Split('.')[1].Length;
+                        digits = instrumentInfo.TickSize.Split('.')[1].Length;
                     }
                     else
                     {
-                        num = 0;
+                        digits = 0;
                     }
                 }
                 // minDigit is applied before the "V" suffix rule, so a symbol ending in "V" still
                 // gets zero places.
-                if (minDigit > 0 && num < minDigit)
+                if (minDigit > 0 && digits < minDigit)
                 {
-                    num = minDigit;
+                    digits = minDigit;
                 }
                 if (symbol.ToUpper().EndsWith("V"))
                 {
-                    num = 0;
+                    digits = 0;
                 }
                 if (price == 0)
                 {
@@ -1797,101 +1782,93 @@ namespace TCoreAPI
                 {
                     return "-";
                 }
-                double result = 0.0;
-                double result2 = 0.0;
-                double.TryParse(instrumentInfo.Numerator, out result);
-                double.TryParse(instrumentInfo.Denominator, out result2);
-                result = ((result <= 0.0) ? 1.0 : result);
-                result2 = ((result2 <= 0.0) ? 1.0 : result2);
-                if (result != 1.0 || result2 != 1.0)
+                double numerator = 0.0;
+                double denominator = 0.0;
+                double.TryParse(instrumentInfo.Numerator, out numerator);
+                double.TryParse(instrumentInfo.Denominator, out denominator);
+                numerator = numerator <= 0.0 ? 1.0 : numerator;
+                denominator = denominator <= 0.0 ? 1.0 : denominator;
+                if (numerator != 1.0 || denominator != 1.0)
                 {
-                    double num2 = (double)price / 10000000000.0 * result;
+                    double value = (double)price / 10000000000.0 * numerator;
                     if (instrumentInfo.Denominator == "1")
                     {
                         if (showDigit)
                         {
-                            if (num == -1)
+                            if (digits == -1)
                             {
-                                return num2.ToString();
+                                return value.ToString();
                             }
-                            if (num == 0)
+                            if (digits == 0)
                             {
-                                double num3 = Math.Floor(num2);
-                                return num3.ToString();
+                                return Math.Floor(value).ToString();
                             }
                             // The numerator's extra digits are subtracted from the tick digits.
                             // For example, Numerator "100" (2 extra digits) with 4 tick digits
                             // formats as "f2". A negative result would make the format string
                             // invalid, and the exception is caught and returns "-".
-                            int num4 = instrumentInfo.Numerator.Length - 1;
-                            return num2.ToString("f" + (num - num4));
+                            int extraDigits = instrumentInfo.Numerator.Length - 1;
+                            return value.ToString("f" + (digits - extraDigits));
                         }
-                        return num2.ToString();
+                        return value.ToString();
                     }
 
-                    string[] array2;
-                    if (num2.ToString().Contains('.'))
+                    if (value.ToString().Contains('.'))
                     {
-                        array2 = num2.ToString().Split('.');
-                        string text2 = array2[0];
-                        double num5;
-                        string text3;
-                        if (num == -1)
+                        string[] parts = value.ToString().Split('.');
+                        string whole = parts[0];
+                        string fraction;
+                        if (digits == -1)
                         {
-                            num5 = double.Parse("0." + array2[1]) * result2;
-                            text3 = num5.ToString();
+                            fraction = (double.Parse("0." + parts[1]) * denominator).ToString();
                         }
-                        else if (num == 0)
+                        else if (digits == 0)
                         {
-                            double num6 = Math.Floor(double.Parse("0." + array2[1]) * result2);
-                            text3 = num6.ToString();
+                            fraction = Math.Floor(double.Parse("0." + parts[1]) * denominator).ToString();
                         }
                         else
                         {
-                            num5 = Math.Round(double.Parse("0." + array2[1]) * result2, num, MidpointRounding.AwayFromZero);
-                            text3 = num5.ToString();
+                            fraction = Math.Round(double.Parse("0." + parts[1]) * denominator, digits, MidpointRounding.AwayFromZero).ToString();
                         }
-                        string denominator = instrumentInfo.Denominator;
-                        if (text2 == "0" && decimal.Parse(text3) == 0.0m)
+                        if (whole == "0" && decimal.Parse(fraction) == 0.0m)
                         {
                             return "-";
                         }
-                        return text2 + " " + text3 + "/" + denominator;
+                        return whole + " " + fraction + "/" + instrumentInfo.Denominator;
                     }
-                    if (num2.ToString() == "0")
+                    if (value.ToString() == "0")
                     {
                         return "0";
                     }
-                    string text5 = num2 + " 0/" + instrumentInfo.Denominator;
                     if (showZeroNumerator)
                     {
-                        return text5;
+                        return value + " 0/" + instrumentInfo.Denominator;
                     }
-                    return num2.ToString();
+                    return value.ToString();
                 }
                 if (showDigit)
                 {
-                    if (num == -1)
+                    if (digits == -1)
                     {
                         return Normalize((decimal)price / 10000000000m).ToString();
                     }
-                    if (num == 0)
+                    if (digits == 0)
                     {
-                        return Normalize(Math.Round((decimal)price / 10000000000m, num, MidpointRounding.AwayFromZero)).ToString();
+                        return Normalize(Math.Round((decimal)price / 10000000000m, digits, MidpointRounding.AwayFromZero)).ToString();
                     }
                     // Unlike the other branches, this result keeps trailing zeros, so 1234.5 with
                     // 2 places prints "1234.50".
-                    return Math.Round((decimal)price / 10000000000m, num, MidpointRounding.AwayFromZero).ToString("f" + num);
+                    return Math.Round((decimal)price / 10000000000m, digits, MidpointRounding.AwayFromZero).ToString("f" + digits);
                 }
-                if (num == -1)
+                if (digits == -1)
                 {
                     return Normalize((decimal)price / 10000000000m).ToString();
                 }
-                if (num == 0)
+                if (digits == 0)
                 {
                     return Normalize((decimal)price / 10000000000m).ToString();
                 }
-                return Normalize(Math.Round((decimal)price / 10000000000m, num, MidpointRounding.AwayFromZero)).ToString();
+                return Normalize(Math.Round((decimal)price / 10000000000m, digits, MidpointRounding.AwayFromZero)).ToString();
             }
             catch (Exception ex)
             {
@@ -1920,19 +1897,16 @@ namespace TCoreAPI
                 if (instrumentInfo.Numerator != null && instrumentInfo.Denominator != null && (instrumentInfo.Numerator != "1" || instrumentInfo.Denominator != "1"))
                 {
                     // int.Parse throws on a non-integer numerator. The catch below then returns 0.
-                    int num = int.Parse(instrumentInfo.Numerator);
+                    int numerator = int.Parse(instrumentInfo.Numerator);
                     if (price.Contains('/'))
                     {
                         // Expects exactly one space between the whole part and the fraction; any
                         // other layout throws and yields 0.
-                        string[] array = price.Split(' ');
-                        string text = array[0];
-                        string[] array2 = array[1].Split('/');
-                        string text2 = array2[0];
-                        string text3 = array2[1];
-                        return (long)((decimal.Parse(text) + decimal.Parse(text2) / decimal.Parse(text3)) * 10000000000m / num);
+                        string[] parts = price.Split(' ');
+                        string[] fraction = parts[1].Split('/');
+                        return (long)((decimal.Parse(parts[0]) + decimal.Parse(fraction[0]) / decimal.Parse(fraction[1])) * 10000000000m / numerator);
                     }
-                    return (long)(decimal.Parse(price) * 10000000000m / num);
+                    return (long)(decimal.Parse(price) * 10000000000m / numerator);
                 }
                 decimal result = 0m;
                 if (decimal.TryParse(price, out result))
