@@ -2009,12 +2009,12 @@ namespace TCoreAPI
                 {
                     CustomValue = "";
                     // Published as compact JSON with Title, Msg and AppID fields.
-                    QuoteAPI.TopicPublish("App_SystemTrayMessage", 0, ((JToken)jObject).ToString(Formatting.None, new JsonConverter[0]), ref CustomValue);
+                    QuoteAPI.TopicPublish("App_SystemTrayMessage", 0, jObject.ToString(Formatting.None), ref CustomValue);
                 }
                 else if (TCoreService.ConnectChecker.QuoteAPI_connected)
                 {
                     CustomValue = "";
-                    TCoreService.ConnectChecker.QuoteAPI.TopicPublish("App_SystemTrayMessage", 0, ((JToken)jObject).ToString(Formatting.None, new JsonConverter[0]), ref CustomValue);
+                    TCoreService.ConnectChecker.QuoteAPI.TopicPublish("App_SystemTrayMessage", 0, jObject.ToString(Formatting.None), ref CustomValue);
                 }
             }
             catch (Exception ex)
@@ -2078,7 +2078,7 @@ namespace TCoreAPI
         {
             try
             {
-                Func.SystemLogger(Define.LogStatus.info, Application.Current, new string[] { "[ExecExternalExe] exeFileName=" + exeFileName + " jObject=" + (jObject != null ? ((JToken)jObject).ToString(Formatting.None, new JsonConverter[0]).Replace("\"", "'") : "") + " processPosition=" + processPosition.ToString() + " processWindowHeight=" + processWindowHeight.ToString() });
+                Func.SystemLogger(Define.LogStatus.info, Application.Current, new string[] { "[ExecExternalExe] exeFileName=" + exeFileName + " jObject=" + (jObject != null ? jObject.ToString(Formatting.None).Replace("\"", "'") : "") + " processPosition=" + processPosition.ToString() + " processWindowHeight=" + processWindowHeight.ToString() });
                 if (!File.Exists(exeFileName))
                 {
                     Func.SystemLogger(Define.LogStatus.info, Application.Current, new string[] { "[ExecExternalExe] " + exeFileName + " not found!!" });
@@ -2285,16 +2285,15 @@ namespace TCoreAPI
                 // returned. Text without '(' or ')' throws and the catch returns "".
                 if (ExecTypeText.StartsWith("ERRCODE_"))
                 {
-                    string text = ExecTypeText.Replace("ERRCODE_", "");
-                    string text2 = text.Substring(0, text.IndexOf("("));
-                    string text3 = ExecTypeText;
-                    text3 = text3.Substring(text3.IndexOf("(") + 1, text3.IndexOf(")") - text3.IndexOf("(") - 1);
+                    string errCode = ExecTypeText.Replace("ERRCODE_", "");
+                    string broker = errCode.Substring(0, errCode.IndexOf("("));
+                    string code = ExecTypeText.Substring(ExecTypeText.IndexOf("(") + 1, ExecTypeText.IndexOf(")") - ExecTypeText.IndexOf("(") - 1);
                     string message = ExecTypeText.Substring(ExecTypeText.IndexOf(")") + 1);
-                    if (ReadINI.ErrCode.dict_broker_errCode.Keys.Contains(text2))
+                    if (ReadINI.ErrCode.dict_broker_errCode.Keys.Contains(broker))
                     {
-                        if (ReadINI.ErrCode.dict_broker_errCode[text2].ContainsKey(text3))
+                        if (ReadINI.ErrCode.dict_broker_errCode[broker].ContainsKey(code))
                         {
-                            result += ReadINI.ErrCode.dict_broker_errCode[text2][text3];
+                            result += ReadINI.ErrCode.dict_broker_errCode[broker][code];
                         }
                         else if (string.IsNullOrEmpty(message))
                         {
@@ -2302,7 +2301,7 @@ namespace TCoreAPI
                         }
                         else
                         {
-                            result = result + "(" + text3 + ")" + message;
+                            result = result + "(" + code + ")" + message;
                         }
                     }
                     else
@@ -2312,46 +2311,46 @@ namespace TCoreAPI
                 }
                 else
                 {
-                    string text4 = "";
+                    string errorCodeString = "";
                     // -777 is excluded from the resource lookup, so it falls through to the
                     // text-based rules below.
                     if (ErrorCode < 0 && ErrorCode != -777)
                     {
-                        text4 = GetErrorCodeString(ErrorCode.ToString());
+                        errorCodeString = GetErrorCodeString(ErrorCode.ToString());
                     }
-                    if (text4 != "")
+                    if (errorCodeString != "")
                     {
-                        text4 = text4 + "(" + ErrorCode + ")";
-                        result = text4;
+                        errorCodeString = errorCodeString + "(" + ErrorCode + ")";
+                        result = errorCodeString;
                     }
                     else if (ExecTypeText.StartsWith("ERRCODE_"))
                     {
-                        string text = ExecTypeText.Replace("ERRCODE_", "");
-                        string text2 = text.Substring(0, text.IndexOf("("));
-                        string text5 = text.Replace(text2, "").Replace("(", "").Replace(")", "");
-                        string text6 = "";
+                        string errCode = ExecTypeText.Replace("ERRCODE_", "");
+                        string broker = errCode.Substring(0, errCode.IndexOf("("));
+                        string code = errCode.Replace(broker, "").Replace("(", "").Replace(")", "");
+                        string message = "";
                         if (ExecTypeText.IndexOf(',') >= 0)
                         {
-                            text6 = ExecTypeText.Substring(ExecTypeText.IndexOf(',') + 1);
+                            message = ExecTypeText.Substring(ExecTypeText.IndexOf(',') + 1);
                         }
-                        if (ReadINI.ErrCode.dict_broker_errCode.Keys.Contains(text2))
+                        if (ReadINI.ErrCode.dict_broker_errCode.Keys.Contains(broker))
                         {
-                            if (ReadINI.ErrCode.dict_broker_errCode[text2].ContainsKey(text5))
+                            if (ReadINI.ErrCode.dict_broker_errCode[broker].ContainsKey(code))
                             {
-                                result += ReadINI.ErrCode.dict_broker_errCode[text2][text5];
+                                result += ReadINI.ErrCode.dict_broker_errCode[broker][code];
                             }
-                            else if (!string.IsNullOrEmpty(text6))
+                            else if (!string.IsNullOrEmpty(message))
                             {
-                                result += text6;
+                                result += message;
                             }
                             else
                             {
                                 result += ExecTypeText;
                             }
                         }
-                        else if (!string.IsNullOrEmpty(text6))
+                        else if (!string.IsNullOrEmpty(message))
                         {
-                            result += text6;
+                            result += message;
                         }
                         else
                         {
@@ -2361,10 +2360,10 @@ namespace TCoreAPI
                     else if (ExecTypeText.Contains("["))
                     {
                         // Text such as "Rejected [reason]" yields "reason".
-                        string[] array = ExecTypeText.Split('[');
-                        if (array.Length > 1)
+                        string[] parts = ExecTypeText.Split('[');
+                        if (parts.Length > 1)
                         {
-                            result = array[1].Trim();
+                            result = parts[1].Trim();
                             if (result.EndsWith("]"))
                             {
                                 result = result.Substring(0, result.Length - 1);
@@ -2395,17 +2394,17 @@ namespace TCoreAPI
                 DirectoryInfo directoryInfo = new DirectoryInfo(Prop.AppUsersRootPath);
                 // broker_name.txt sits next to the users root folder and holds "id,name" lines. It
                 // is re-read on every call, and later lines overwrite earlier ones.
-                string text = directoryInfo.Parent.FullName + "\\broker_name.txt";
-                if (File.Exists(text))
+                string path = directoryInfo.Parent.FullName + "\\broker_name.txt";
+                if (File.Exists(path))
                 {
-                    StreamReader streamReader = new StreamReader(text);
-                    string text2 = null;
-                    while ((text2 = streamReader.ReadLine()) != null)
+                    StreamReader streamReader = new StreamReader(path);
+                    string line = null;
+                    while ((line = streamReader.ReadLine()) != null)
                     {
-                        string[] array = text2.Split(new char[] { ',' });
-                        if (array.Length > 1)
+                        string[] fields = line.Split(new char[] { ',' });
+                        if (fields.Length > 1)
                         {
-                            dict_brokerName[array[0]] = array[1];
+                            dict_brokerName[fields[0]] = fields[1];
                         }
                     }
                     streamReader.Close();
@@ -2555,26 +2554,26 @@ namespace TCoreAPI
                 {
                     return null;
                 }
-                string text = Symbol;
-                string text2 = "";
+                string symbolName = Symbol;
+                string orderTypeText = "";
                 if (Symbol != "")
                 {
-                    text = GetSymbolName(Symbol);
+                    symbolName = GetSymbolName(Symbol);
                 }
                 try
                 {
                     // Param is JSON. MarketOrderType picks the replacement order-type wording. Bad
                     // JSON leaves that wording empty, but the dialog is still shown.
                     JObject jObject = JsonConvert.DeserializeObject(Param) as JObject;
-                    string text3 = "";
+                    string marketOrderType = "";
                     if (jObject["MarketOrderType"] != null)
                     {
-                        text3 = jObject["MarketOrderType"].ToString();
+                        marketOrderType = jObject["MarketOrderType"].ToString();
                     }
-                    int result = -1;
-                    if (int.TryParse(text3, out result))
+                    int orderType = -1;
+                    if (int.TryParse(marketOrderType, out orderType))
                     {
-                        text2 = GetOrderTypeTextChinese(result);
+                        orderTypeText = GetOrderTypeTextChinese(orderType);
                     }
                 }
                 catch (Exception ex)
@@ -2582,12 +2581,12 @@ namespace TCoreAPI
                 }
                 {
                     dialogWindow.Width = 330;
-                    dialogWindow.txtBlock1.Text = Func.GetResource("TCoreAPI.DialogWindow.k008", "不支援市价单，是否以[ORDERTYPE]送出？").ToString().Replace("[ORDERTYPE]", text2);
+                    dialogWindow.txtBlock1.Text = Func.GetResource("TCoreAPI.DialogWindow.k008", "不支援市价单，是否以[ORDERTYPE]送出？").ToString().Replace("[ORDERTYPE]", orderTypeText);
                     dialogWindow.btn_ok.Content = Func.GetResource("TCoreAPI.DialogWindow.k004", "Yes").ToString();
                     dialogWindow.btn_no.Content = Func.GetResource("TCoreAPI.DialogWindow.k005", "No").ToString();
-                    if (text != "")
+                    if (symbolName != "")
                     {
-                        dialogWindow.txtBlock1.Text = text + " " + dialogWindow.txtBlock1.Text;
+                        dialogWindow.txtBlock1.Text = symbolName + " " + dialogWindow.txtBlock1.Text;
                     }
                 }
                 dialogWindow.ShowDialog();
@@ -2622,38 +2621,38 @@ namespace TCoreAPI
                     {
                         AccountName = jObject["AccountName"].ToString();
                     }
-                    string text2 = "";
+                    string symbol = "";
                     if (jObject["Symbol"] != null)
                     {
-                        text2 = jObject["Symbol"].ToString();
+                        symbol = jObject["Symbol"].ToString();
                     }
-                    string text3 = "";
+                    string side = "";
                     if (jObject["Side"] != null)
                     {
-                        text3 = jObject["Side"].ToString();
+                        side = jObject["Side"].ToString();
                     }
-                    string text4 = "";
+                    string price = "";
                     if (jObject["Price"] != null)
                     {
-                        text4 = jObject["Price"].ToString();
+                        price = jObject["Price"].ToString();
                     }
-                    string text5 = "";
+                    string stopPrice = "";
                     if (jObject["StopPrice"] != null)
                     {
-                        text5 = jObject["StopPrice"].ToString();
+                        stopPrice = jObject["StopPrice"].ToString();
                     }
-                    string text6 = "";
+                    string orderType = "";
                     if (jObject["OrderType"] != null)
                     {
-                        text6 = jObject["OrderType"].ToString();
+                        orderType = jObject["OrderType"].ToString();
                     }
                     orderCheckBox.txtBrokerName.Text = brokerName;
                     orderCheckBox.txtAccountName.Text = AccountName;
-                    orderCheckBox.txtSymbol.Text = text2;
-                    orderCheckBox.txtSide.Text = text3;
-                    orderCheckBox.txtPrice.Text = text4;
-                    orderCheckBox.txtStopPrice.Text = text5;
-                    orderCheckBox.txtOrderType.Text = text6;
+                    orderCheckBox.txtSymbol.Text = symbol;
+                    orderCheckBox.txtSide.Text = side;
+                    orderCheckBox.txtPrice.Text = price;
+                    orderCheckBox.txtStopPrice.Text = stopPrice;
+                    orderCheckBox.txtOrderType.Text = orderType;
                 }
             }
             catch (Exception ex)
@@ -3335,7 +3334,7 @@ namespace TCoreAPI
                             // bonds.txt is a JSON object keyed by product prefix. Missing or
                             // unparsable trading units become 0, and a missing repurchase flag
                             // becomes "0".
-                            foreach (string item in jObject.Properties().Select((JProperty p) => p.Name).ToList())
+                            foreach (string item in jObject.Properties().Select(p => p.Name).ToList())
                             {
                                 JObject jObject2 = jObject[item] as JObject;
                                 string s = "";
