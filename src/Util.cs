@@ -3321,44 +3321,44 @@ namespace TCoreAPI
                     if (TCoreExePath != "" && File.Exists(TCoreExePath))
                     {
                         FileInfo fileInfo = new FileInfo(TCoreExePath);
-                        string text = fileInfo.DirectoryName + @"\ComShared\bonds.txt";
-                        if (File.Exists(text))
+                        string bondsPath = fileInfo.DirectoryName + @"\ComShared\bonds.txt";
+                        if (File.Exists(bondsPath))
                         {
-                            string text2 = "";
-                            using (StreamReader streamReader = new StreamReader(text))
+                            string json = "";
+                            using (StreamReader streamReader = new StreamReader(bondsPath))
                             {
-                                text2 = streamReader.ReadToEnd();
+                                json = streamReader.ReadToEnd();
                                 streamReader.Close();
                             }
-                            JObject jObject = JsonConvert.DeserializeObject(text2) as JObject;
+                            JObject jObject = JsonConvert.DeserializeObject(json) as JObject;
                             // bonds.txt is a JSON object keyed by product prefix. Missing or
                             // unparsable trading units become 0, and a missing repurchase flag
                             // becomes "0".
-                            foreach (string item in jObject.Properties().Select(p => p.Name).ToList())
+                            foreach (string prefix in jObject.Properties().Select(p => p.Name).ToList())
                             {
-                                JObject jObject2 = jObject[item] as JObject;
-                                string s = "";
-                                if (jObject2["LongTradingUnit"] != null)
+                                JObject bond = jObject[prefix] as JObject;
+                                string longTradingUnit = "";
+                                if (bond["LongTradingUnit"] != null)
                                 {
-                                    s = jObject2["LongTradingUnit"].ToString();
+                                    longTradingUnit = bond["LongTradingUnit"].ToString();
                                 }
-                                string s2 = "";
-                                if (jObject2["ShortTradingUnit"] != null)
+                                string shortTradingUnit = "";
+                                if (bond["ShortTradingUnit"] != null)
                                 {
-                                    s2 = jObject2["ShortTradingUnit"].ToString();
+                                    shortTradingUnit = bond["ShortTradingUnit"].ToString();
                                 }
-                                string text3 = "0";
-                                if (jObject2["IsBondRepurchase"] != null)
+                                string isBondRepurchase = "0";
+                                if (bond["IsBondRepurchase"] != null)
                                 {
-                                    text3 = jObject2["IsBondRepurchase"].ToString();
+                                    isBondRepurchase = bond["IsBondRepurchase"].ToString();
                                 }
-                                int result = 0;
-                                int.TryParse(s, out result);
-                                int result2 = 0;
-                                int.TryParse(s2, out result2);
-                                dict_bond_long_trading_unit[item] = result;
-                                dict_bond_short_trading_unit[item] = result2;
-                                dict_bond_IsBondRepurchase[item] = text3;
+                                int longUnit = 0;
+                                int.TryParse(longTradingUnit, out longUnit);
+                                int shortUnit = 0;
+                                int.TryParse(shortTradingUnit, out shortUnit);
+                                dict_bond_long_trading_unit[prefix] = longUnit;
+                                dict_bond_short_trading_unit[prefix] = shortUnit;
+                                dict_bond_IsBondRepurchase[prefix] = isBondRepurchase;
                             }
                         }
                     }
