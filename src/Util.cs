@@ -3670,16 +3670,16 @@ namespace TCoreAPI
             {
                 while (true)
                 {
-                    byte[] ptrRetVal = new byte[capacity];
+                    byte[] retVal = new byte[capacity];
                     // With null section and key, the call lists all section names separated by
                     // '\0'. A return of size − 2 means the buffer was too small, so it is doubled
                     // and the call retried.
-                    int count = GetPrivateProfileString(getBytes(null, "utf-8"), getBytes(null, "utf-8"), getBytes("", "utf-8"), ptrRetVal, capacity, filePath);
+                    int count = GetPrivateProfileString(getBytes(null, "utf-8"), getBytes(null, "utf-8"), getBytes("", "utf-8"), retVal, capacity, filePath);
                     // A file with no sections returns null, not an empty array.
                     if (count == 0) return null;
                     if (count < capacity - 2)
                     {
-                        return Encoding.GetEncoding("utf-8").GetString(ptrRetVal, 0, count).Trim().Split(new char[1] { char.MinValue }, StringSplitOptions.RemoveEmptyEntries);
+                        return Encoding.GetEncoding("utf-8").GetString(retVal, 0, count).Trim().Split(new char[1] { char.MinValue }, StringSplitOptions.RemoveEmptyEntries);
                     }
                     // capacity is static and shared by the INI readers, so a grown buffer stays
                     // large for later calls.
